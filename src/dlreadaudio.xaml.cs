@@ -169,8 +169,7 @@ namespace lrw
             logs.Text = logs.Text + "\n 正在缓存...共计" + dictionaryItems.Count + " 个...";
             await dltask();
             await jiancha();
-            // The finished message shows Count minus one, so a unit of 30 words reports 29.
-            int allnum_text = dictionaryItems.Count - 1;
+            int allnum_text = dictionaryItems.Count;
             Dispatcher.Invoke(new Action(() =>
                 {
                     tip_text.Text = "共计" + allnum_text + " 个。全部完成";

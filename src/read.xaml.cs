@@ -33,8 +33,6 @@ namespace lrw
         public Read(string aclass, string unit)
         {
             InitializeComponent();
-            // Set before any items exist, so on its own it selects nothing.
-            word_list.SelectedIndex = 0;
             
             string filePath = "./res/" + aclass + "_" + unit + ".json";
             lclasstext = aclass;
@@ -45,6 +43,7 @@ namespace lrw
             {
                 word_list.Items.Add(item.content);
             }
+            word_list.SelectedIndex = 0;
         }
 
         /// <summary>
@@ -184,14 +183,13 @@ namespace lrw
 
                 try
                 {
-                    // Files are found by list index i, so this only finds the downloaded audio
-                    // when each word's JSON id equals its zero-based position.
-                    await PlayAudioAsync("./voice/" + lclasstext + "_" + lunit + "_" + i + "_boy.mp3");
+                    // Files are found by the word's id, the name the cache window saves them under.
+                    await PlayAudioAsync("./voice/" + lclasstext + "_" + lunit + "_" + adictionaryItems[i].id + "_boy.mp3");
                     if (!autoreadingv) break;
 
-                    await PlayAudioAsync("./voice/" + lclasstext + "_" + lunit + "_" + i + "_girl.mp3");
+                    await PlayAudioAsync("./voice/" + lclasstext + "_" + lunit + "_" + adictionaryItems[i].id + "_girl.mp3");
                     if (!autoreadingv) break;
-                    await PlayAudioAsync("./voice/" + lclasstext + "_" + lunit + "_" + i + "_chinese.mp3");
+                    await PlayAudioAsync("./voice/" + lclasstext + "_" + lunit + "_" + adictionaryItems[i].id + "_chinese.mp3");
                     if (!autoreadingv) break;
                 }   
                 catch
@@ -205,15 +203,16 @@ namespace lrw
 
         /// <summary>
         /// Plays the cached girl clip if there is one, otherwise synthesizes the word live. The
-        /// cache path is built from the word text, not the id.
+        /// cache path is built from the word's id, as the cache window names it.
         /// </summary>
         private async Task readingAsync()
         {
             int select = word_list.SelectedIndex;
             string word = adictionaryItems[select].content;
-            if (File.Exists("./voice/" + lclasstext + "_" + lunit + "_" + word + "_girl.mp3"))
+            string id = adictionaryItems[select].id;
+            if (File.Exists("./voice/" + lclasstext + "_" + lunit + "_" + id + "_girl.mp3"))
             {
-                await PlayAudioAsync("./voice/" + lclasstext + "_" + lunit + "_" + word + "_girl.mp3");
+                await PlayAudioAsync("./voice/" + lclasstext + "_" + lunit + "_" + id + "_girl.mp3");
                 return;
             }
             // Live playback needs network access to the speech service.
