@@ -101,8 +101,8 @@ namespace lrw
         }
         /// <summary>
         /// Second pass: re-synthesizes any of the three files that does not exist on disk, so a
-        /// word that failed in the first pass gets another attempt. Errors here are not caught and
-        /// end the pass.
+        /// word that failed in the first pass gets another attempt. An error is logged and the pass
+        /// goes on with the next word.
         /// </summary>
         private async Task jiancha()
         {
@@ -117,38 +117,48 @@ namespace lrw
                 // The inner loop does not use its index, so each item's three files are checked
                 // Count times; after the first pass the files exist and later passes only test
                 // File.Exists.
-                for (int i = 0; i < dictionaryItems.Count; i++)
+                try
                 {
-                    if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_girl.mp3"))
+                    for (int i = 0; i < dictionaryItems.Count; i++)
                     {
-                        Dispatcher.Invoke(new Action(() =>
+                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_girl.mp3"))
                         {
-                            logs.Text = logs.Text + "\n 问题 girl" + item.content + " 未成功下载 正在重新下载";
-                        }));
-                        PlayOption option_girl = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_girl.mp3" };
-                        eVoice voice_girl = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (en-US, AriaNeural)");
-                        await SaveAudioAsync(option_girl, voice_girl);
+                            Dispatcher.Invoke(new Action(() =>
+                            {
+                                logs.Text = logs.Text + "\n 问题 girl" + item.content + " 未成功下载 正在重新下载";
+                            }));
+                            PlayOption option_girl = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_girl.mp3" };
+                            eVoice voice_girl = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (en-US, AriaNeural)");
+                            await SaveAudioAsync(option_girl, voice_girl);
+                        }
+                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_boy.mp3"))
+                        {
+                            Dispatcher.Invoke(new Action(() =>
+                            {
+                                logs.Text = logs.Text + "\n 问题 boy" + item.content + " 未成功下载 正在重新下载";
+                            }));
+                            PlayOption option_boy = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_boy.mp3" };
+                            eVoice voice_boy = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (en-US, ChristopherNeural)");
+                            await SaveAudioAsync(option_boy, voice_boy);
+                        }
+                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_chinese.mp3"))
+                        {
+                            Dispatcher.Invoke(new Action(() =>
+                            {
+                                logs.Text = logs.Text + "\n 问题 chinese" + item.content + " 未成功下载 正在重新下载";
+                            }));
+                            PlayOption option_chinese = new PlayOption() { Rate = -10, Text = item.zh_translate, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_chinese.mp3" };
+                            eVoice voice_chinese = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (zh-CN, XiaoxiaoNeural)");
+                            await SaveAudioAsync(option_chinese, voice_chinese);
+                        }
                     }
-                    if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_boy.mp3"))
+                }
+                catch (Exception ex)
+                {
+                    Dispatcher.Invoke(new Action(() =>
                     {
-                        Dispatcher.Invoke(new Action(() =>
-                        {
-                            logs.Text = logs.Text + "\n 问题 boy" + item.content + " 未成功下载 正在重新下载";
-                        }));
-                        PlayOption option_boy = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_boy.mp3" };
-                        eVoice voice_boy = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (en-US, ChristopherNeural)");
-                        await SaveAudioAsync(option_boy, voice_boy);
-                    }
-                    if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_chinese.mp3"))
-                    {
-                        Dispatcher.Invoke(new Action(() =>
-                        {
-                            logs.Text = logs.Text + "\n 问题 chinese" + item.content + " 未成功下载 正在重新下载";
-                        }));
-                        PlayOption option_chinese = new PlayOption() { Rate = -10, Text = item.zh_translate, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_chinese.mp3" };
-                        eVoice voice_chinese = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (zh-CN, XiaoxiaoNeural)");
-                        await SaveAudioAsync(option_chinese, voice_chinese);
-                    }
+                        logs.Text = logs.Text + "\n 发生错误: " + ex.Message;
+                    }));
                 }
             }
         }

@@ -221,10 +221,17 @@ namespace lrw
             Edge_tts.PlayText(option, voice);
         }
 
-        private void reading(object sender, RoutedEventArgs e)
+        private async void reading(object sender, RoutedEventArgs e)
         {
-            // Not awaited, so exceptions from playback are not seen by this handler.
-            readingAsync();
+            try
+            {
+                await readingAsync();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("朗读失败：" + ex.Message);
+                Logger.WriteLog("朗读失败：" + ex.Message);
+            }
         }
 
         private void auto_reading(object sender, RoutedEventArgs e)
