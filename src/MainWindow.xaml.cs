@@ -50,84 +50,84 @@ namespace lrw
             lclass2num(lclass.Text);
             // A fresh window is created on every click, so several reader windows for the same
             // unit can be open at once.
-            Read main_window = new Read(lclasstext, "unit01");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit01");
+            read_window.Show();
         }
 
         private void u02(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit02");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit02");
+            read_window.Show();
         }
 
         private void u03(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit03");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit03");
+            read_window.Show();
         }
 
         private void u04(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit04");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit04");
+            read_window.Show();
         }
 
         private void u05(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit05");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit05");
+            read_window.Show();
         }
 
         private void u06(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit06");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit06");
+            read_window.Show();
         }
 
         private void u07(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit07");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit07");
+            read_window.Show();
         }
 
         private void u08(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit08");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit08");
+            read_window.Show();
         }
 
         private void u09(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit09");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit09");
+            read_window.Show();
         }
 
         private void u10(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit10");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit10");
+            read_window.Show();
         }
 
         private void u11(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit11");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit11");
+            read_window.Show();
         }
         private void u12(object sender, RoutedEventArgs e)
         {
             lclass2num(lclass.Text);
-            Read main_window = new Read(lclasstext, "unit12");
-            main_window.Show();
+            Read read_window = new Read(lclasstext, "unit12");
+            read_window.Show();
         }
 
         private void myself(object sender, System.Windows.Input.MouseButtonEventArgs e)
