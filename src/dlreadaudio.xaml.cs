@@ -72,9 +72,9 @@ namespace lrw
                 {
                     logs.Text = logs.Text + "\n 即将缓存" + item.content + " 第" + item.id + "个";
                 }));
-                PlayOption option_girl = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_girl.mp3"};
-                PlayOption option_boy = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_boy.mp3" };
-                PlayOption option_chinese = new PlayOption() { Rate = -10, Text = item.zh_translate, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_chinese.mp3" };
+                PlayOption option_girl = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_girl.mp3"};
+                PlayOption option_boy = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_boy.mp3" };
+                PlayOption option_chinese = new PlayOption() { Rate = -10, Text = item.zh_translate, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_chinese.mp3" };
                 // Voices are looked up by exact display name; if the name is not in the list,
                 // FirstOrDefault yields null and that is passed to SaveAudio as is.
                 eVoice voice_girl = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (en-US, AriaNeural)");
@@ -121,33 +121,33 @@ namespace lrw
                 {
                     for (int i = 0; i < dictionaryItems.Count; i++)
                     {
-                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_girl.mp3"))
+                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_girl.mp3"))
                         {
                             Dispatcher.Invoke(new Action(() =>
                             {
                                 logs.Text = logs.Text + "\n 问题 girl" + item.content + " 未成功下载 正在重新下载";
                             }));
-                            PlayOption option_girl = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_girl.mp3" };
+                            PlayOption option_girl = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_girl.mp3" };
                             eVoice voice_girl = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (en-US, AriaNeural)");
                             await SaveAudioAsync(option_girl, voice_girl);
                         }
-                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_boy.mp3"))
+                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_boy.mp3"))
                         {
                             Dispatcher.Invoke(new Action(() =>
                             {
                                 logs.Text = logs.Text + "\n 问题 boy" + item.content + " 未成功下载 正在重新下载";
                             }));
-                            PlayOption option_boy = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_boy.mp3" };
+                            PlayOption option_boy = new PlayOption() { Rate = -10, Text = item.content, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_boy.mp3" };
                             eVoice voice_boy = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (en-US, ChristopherNeural)");
                             await SaveAudioAsync(option_boy, voice_boy);
                         }
-                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_chinese.mp3"))
+                        if (!File.Exists("./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_chinese.mp3"))
                         {
                             Dispatcher.Invoke(new Action(() =>
                             {
                                 logs.Text = logs.Text + "\n 问题 chinese" + item.content + " 未成功下载 正在重新下载";
                             }));
-                            PlayOption option_chinese = new PlayOption() { Rate = -10, Text = item.zh_translate, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "" + "_chinese.mp3" };
+                            PlayOption option_chinese = new PlayOption() { Rate = -10, Text = item.zh_translate, SavePath = "./voice/" + lclasstext + "_" + lunit.Text + "_" + item.id + "_chinese.mp3" };
                             eVoice voice_chinese = Edge_tts.GetVoice().FirstOrDefault(i => i.Name == "Microsoft Server Speech Text to Speech Voice (zh-CN, XiaoxiaoNeural)");
                             await SaveAudioAsync(option_chinese, voice_chinese);
                         }
