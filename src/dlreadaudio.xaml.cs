@@ -179,10 +179,9 @@ namespace lrw
             logs.Text = logs.Text + "\n 正在缓存...共计" + dictionaryItems.Count + " 个...";
             await dltask();
             await jiancha();
-            int allnum_text = dictionaryItems.Count;
             Dispatcher.Invoke(new Action(() =>
                 {
-                    tip_text.Text = "共计" + allnum_text + " 个。全部完成";
+                    tip_text.Text = "共计" + dictionaryItems.Count + " 个。全部完成";
                     progress.IsIndeterminate = false;
                     progress.Value = 100;
                 }));

@@ -37,9 +37,8 @@ namespace lrw
             string filePath = "./res/" + aclass + "_" + unit + ".json";
             lclasstext = aclass;
             lunit = unit;
-            var dictionaryItems = ReadJsonFile(filePath);
-            adictionaryItems = dictionaryItems;
-            foreach (var item in dictionaryItems)
+            adictionaryItems = ReadJsonFile(filePath);
+            foreach (var item in adictionaryItems)
             {
                 word_list.Items.Add(item.content);
             }
