@@ -56,8 +56,8 @@ namespace lrw
         }
         /// <summary>
         /// Synthesizes three mp3 files per word (girl, boy, Chinese) named
-        /// "&lt;grade&gt;_&lt;unit&gt;_&lt;id&gt;_&lt;voice&gt;.mp3" under ./voice, so the id in
-        /// the JSON must match the index the reader plays back.
+        /// "&lt;grade&gt;_&lt;unit&gt;_&lt;id&gt;_&lt;voice&gt;.mp3" under ./voice, where the reader
+        /// finds them by the same id.
         /// </summary>
         private async Task dltask()
         {
